@@ -59,7 +59,7 @@ namespace EasySubtitles
                         time = timeMS.ToString();
                         subSize = size.ToString();
                     }
-                    catch (Exception er)
+                    catch (Exception)
                     {
                         MessageBox.Show("Error in viewing sub info..");
                     }
@@ -68,7 +68,7 @@ namespace EasySubtitles
                     subContainer[i] = new string[] { subName, subFormat, subSize, time };
                 }
             }
-            catch (Exception er)
+            catch (Exception)
             {
                 MessageBox.Show("Error in viewing sub info..");
             }
